@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DroneController.Physics;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 
 public enum CmdName
 {
@@ -13,7 +12,17 @@ public enum CmdName
     UpMove,
     DownMove,
     LeftRotate,
-    RightRotate
+    RightRotate,
+    Multi,
+    Wait
+};
+
+public enum CmdType
+{
+    Movement,
+    Rotate,
+    Wait,
+    Multi
 };
 
 public class DroneMovement : DroneMovementScript
