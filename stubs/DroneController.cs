@@ -30,7 +30,7 @@ namespace DroneController.Physics
         static float Accelerate(float speed, float feed, float top, float acceleration, out float distance)
         {
             float next = feed == 0 ? 0 : Math.Clamp(speed + Math.Sign(feed) * acceleration * Time.deltaTime, -top, top);
-            distance = (speed + next) / 2 * Time.deltaTime;
+            distance = feed == 0 ? 0 : (speed + next) / 2 * Time.deltaTime;
             return next;
         }
 

@@ -96,7 +96,7 @@ namespace UnityEngine
                 double sx = Math.Clamp(-2 * (y * z - w * x), -1, 1);
                 double ex = Math.Asin(sx), ey = Math.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y));
                 double ez = Math.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z));
-                static float Deg(double r) => (float)((r * 180 / Math.PI + 360) % 360);
+                static float Deg(double r) => (float)((Math.Round(r * 180 / Math.PI, 3) + 360) % 360);
                 return new Vector3(Deg(ex), Deg(ey), Deg(ez));
             }
         }
