@@ -2218,7 +2218,7 @@ public class DroneManager : MonoBehaviour
         {
             if (cUIS[i].cT != CmdType.Multi)
             {
-                cUIS[i].DeleteOptionDroneList(idx);
+                cUIS[i].DeleteOptionDroneList(droneList.Count);
             }
         }
     }
