@@ -636,8 +636,8 @@ public class DroneManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Collects drones, groups and blocks into a DataForm and writes it as JSON under the data
-    /// path, keeping the buttons locked meanwhile.
+    /// Collects drones, groups and blocks into a DataForm and writes it as JSON, with the swarm
+    /// script from MakeTelloFile beside it, under the data path, keeping the buttons locked meanwhile.
     /// </summary>
     IEnumerator SaveAsFile(string location)
     {
@@ -660,6 +660,7 @@ public class DroneManager : MonoBehaviour
 
         SaveSystem.FileSave fileSave = new SaveSystem.FileSave(SaveSystem.FileFormat.Json);
         fileSave.WriteToFile(Application.dataPath + "/droneCoding.json", d);
+        File.WriteAllText(Application.dataPath + "/droneCoding.txt", MakeTelloFile(t, d));
 
         yield return new WaitForSeconds(1.0f);
         guideTxt.SetBool("isOn", false);
