@@ -677,7 +677,7 @@ public class DroneManager : MonoBehaviour
     {
         int drn = droneList.Count;
         int drnGroupCnt = 0;
-        int drnCnt = 0;
+        int drnCnt = 1;
         int drnMulti = 0;
 
         // The header names one line per drone in droneList. d.DroneData must therefore hold at
