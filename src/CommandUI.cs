@@ -357,8 +357,6 @@ public class CommandUI : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
     }
 
     public void CopyOptionList(List<Dropdown.OptionData> d){
-        // The list is assigned directly, not copied, so every dropdown given the same list shares
-        // it.
-        obj.options = d;
+        obj.options = new List<Dropdown.OptionData>(d);
     }
 }
