@@ -67,7 +67,6 @@ namespace UnityEngine
         public Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
         public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public void SetTrigger(string name) { if (transitions.TryGetValue(name, out string s)) state = s; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state };
         public void Rebind() { bools.Clear(); state = entryState; }
@@ -129,7 +128,6 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction
     {
         public string text { get; } = "";
-        public string error { get; }
 
         public WWW(string url)
         {
@@ -139,7 +137,7 @@ namespace UnityEngine
                     ? new HttpClient().GetStringAsync(url).Result
                     : File.ReadAllText(url.StartsWith("file:") ? new Uri(url).LocalPath : url);
             }
-            catch (Exception e) { error = e.Message; }
+            catch (Exception e) { Debug.LogError(e.Message); }
         }
 
         public override bool keepWaiting => false;

@@ -73,12 +73,12 @@ public class BlockEditingTests : SceneTest
         Animator deletePanel = Get<Animator>("Canvas/DeletePanel");
         PointerEventData e = new PointerEventData { position = new Vector2(400, 500) };
         multi.OnBeginDrag(e);
-        Assert.True(deletePanel.GetBool("isOn"));
+        Assert.True(deletePanel.bools["isOn"]);
         Engine.mousePosition = e.position;
         multi.OnDrag(e);
         multi.OnEndDrag(e);
         Engine.Frame();
-        Assert.False(deletePanel.GetBool("isOn"));
+        Assert.False(deletePanel.bools["isOn"]);
         Assert.Empty(Names(Editor));
     }
 }

@@ -39,10 +39,10 @@ public class SaveLoadTests : SceneTest
     void Save()
     {
         Do("click Canvas/SaveBtn");
-        Assert.True(Get<Animator>("Canvas/GuideTxt").GetBool("isOn"));
+        Assert.True(Get<Animator>("Canvas/GuideTxt").bools["isOn"]);
         Assert.Equal("저장중...", Get<TMPro.TextMeshProUGUI>("Canvas/GuideTxt/Content/Description").text);
         Do("wait 1.1");
-        Assert.False(Get<Animator>("Canvas/GuideTxt").GetBool("isOn"));
+        Assert.False(Get<Animator>("Canvas/GuideTxt").bools["isOn"]);
     }
 
     [Fact]
@@ -124,9 +124,9 @@ public class SaveLoadTests : SceneTest
     public void PresetPopupLoadsThePresetOnYesAndNothingOnNo()
     {
         Do("click Canvas/PresetBtn");
-        Assert.True(Get<Animator>("Canvas/PresetPopup").GetBool("isOn"));
+        Assert.True(Get<Animator>("Canvas/PresetPopup").bools["isOn"]);
         Do("click Canvas/PresetPopup/NoBtn", "wait 1");
-        Assert.False(Get<Animator>("Canvas/PresetPopup").GetBool("isOn"));
+        Assert.False(Get<Animator>("Canvas/PresetPopup").bools["isOn"]);
         Assert.Single(Dm.droneList);
         Assert.Empty(Names(Editor));
 
