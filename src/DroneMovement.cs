@@ -129,8 +129,9 @@ public class DroneMovement : DroneMovementScript
                     waitTime.RemoveAt(0);
                 }
             }
-            // Inside FixedUpdate, Time.deltaTime returns the fixed step.
-            timer += Time.deltaTime;
+            // Inside FixedUpdate, Time.deltaTime returns the fixed step. A finished command's reset
+            // timer is not counted, so the next command starts from 0.
+            if (isCommandDoing) timer += Time.deltaTime;
         }
     }
     private void Update()

@@ -32,15 +32,15 @@ public class RunTests : SceneTest
     }
 
     [Fact]
-    public void BlocksRunInOrderEachFromWhereTheLastLeftTheDrone()
+    public void BlocksRunInOrderEachFromWhereTheLastLeftTheDroneAndAsFarAsAFirst()
     {
         Place("UpMove", "D1", 5);
         Place("LeftRotate", "D1", 90);
         Place("ForwardMove", "D1", 10);
         Do("click Canvas/StartBtn", "wait 10");
         Assert.InRange(Drone(0).y, 4.8f, 5.2f);
-        Assert.InRange(Dm.droneList[0].transform.rotation.eulerAngles.y, 265, 275);
-        Assert.InRange(Drone(0).x, -11, -9.5f);
+        Assert.Equal(270, Dm.droneList[0].transform.rotation.eulerAngles.y, 0.5f);
+        Assert.Equal(-10.65f, Drone(0).x, 0.05f);
     }
 
     [Fact]
