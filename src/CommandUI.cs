@@ -352,7 +352,9 @@ public class CommandUI : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
         {
             val.value = 10f;
         }
-        // Keeps only option 0 and clears the rest; this needs at least one option.
+        // Selects option 0, which sets the target to D1, then keeps only option 0 and clears the
+        // rest; this needs at least one option.
+        obj.value = 0;
         obj.options.RemoveRange(1, obj.options.Count-1); //obj.Clear()는 전부 지우는 것.
     }
 
