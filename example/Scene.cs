@@ -152,7 +152,7 @@ public static class Scene
         foreach (GameObject b in cmdUIList) Copy(b, cmdPanel);
         GameObject groupPanel = Ui("GroupPanel", panels, 400, 700, 300, 600, typeof(Image), typeof(VerticalLayoutGroup));
         groupPanel.GetComponent<VerticalLayoutGroup>().spacing = 10;
-        Copy(groupSet, groupPanel);
+        Copy(groupSet, groupPanel).transform.Find("Panel/Button").GetComponent<Button>().interactable = false;
         Button addGroup = Btn("AddGroupBtn", groupPanel, 400, 400, "Add group");
         GameObject editor = Ui("BlockEditor", ui, 1350, 550, 700, 900);
         GameObject content = Ui("Content", Ui("Viewport", editor, 1350, 550, 700, 900), 1350, 550, 700, 900,

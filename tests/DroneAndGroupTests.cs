@@ -35,11 +35,13 @@ public class DroneAndGroupTests : SceneTest
     }
 
     [Fact]
-    public void DroneOnesDeleteButtonIsLocked()
+    public void DroneOnesAndGroupOnesDeleteButtonsAreLocked()
     {
         Do("click Canvas/ObjectPanel/AddDroneBtn", "click " + Panels + "/0/InfoPanel/DelBtn");
         Assert.Equal(2, Dm.droneList.Count);
         Assert.Equal(2, Find("Drones").transform.childCount);
+        Do("click " + Groups + "/AddGroupBtn", "click " + Groups + "/0/Panel/Button");
+        Assert.Equal(new[] { "G1", "G2" }, new[] { 0, 1 }.Select(i => Get<Text>(Groups + "/" + i + "/Panel/Text").text));
     }
 
     [Fact]
