@@ -367,7 +367,7 @@ public class DroneManager : MonoBehaviour
 
     /// <summary>
     /// Returns the drone numbers of the group whose GroupNumber equals the given number. If the
-    /// group holds as many drones as exist, it returns a single element, the drone count.
+    /// group holds as many drones as exist, it returns a single element, 0.
     /// makeTelloCmdData reads that single element as "all drones". With no matching group the list
     /// is empty and nothing is emitted for it.
     /// </summary>
@@ -381,7 +381,7 @@ public class DroneManager : MonoBehaviour
             {
                 if (droneList.Count == d.GroupData[i].DroneNumbersInGroup.Count)
                 {
-                    droneGroupList.Add(droneList.Count);
+                    droneGroupList.Add(0);
                     break;
                 }
                 // The group's own list is returned, not a copy.
@@ -445,10 +445,10 @@ public class DroneManager : MonoBehaviour
 
             for (int i = 0; i < groupDrones.Count; i++)
             {
-                // A single element equal to the drone count is the "whole group is every drone"
-                // marker from DroneGroupNum. It is emitted once with drone 0 and Item4 0, so
+                // A single element 0, which no drone number equals, is the "whole group is every
+                // drone" marker from DroneGroupNum. It is emitted once with drone 0 and Item4 0, so
                 // MakeTelloFile writes it with "*>".
-                if (droneList.Count == groupDrones[i] && groupDrones.Count == 1)
+                if (groupDrones[i] == 0 && groupDrones.Count == 1)
                 {
                     if (subS == CmdName.ForwardMove.ToString())
                     {
