@@ -731,7 +731,7 @@ public class DroneManager : MonoBehaviour
                     {
                         tello += pD[i].Item1 + ">" + pD[i].Item2 + " " + pD[i].Item3 + "\n";
                     }
-                    else
+                    else if (drnGroupCnt == 0)
                     {
                         tello += "sync " + pD[i].Item3 + "\n";
                     }

@@ -61,16 +61,18 @@ public class SaveLoadTests : SceneTest
     }
 
     [Fact]
-    public void SwarmScriptWritesAGroupOfSomeDronesByNumberAndSyncsAfterAWholeMulti()
+    public void SwarmScriptWritesAGroupOfSomeDronesByNumberWithOneSyncForItsWaitAndSyncsAfterAWholeMulti()
     {
-        Do("click Canvas/ObjectPanel/AddDroneBtn", "click Canvas/ObjectPanel/AddDroneBtn", "click " + Groups + "/AddGroupBtn");
+        Do("click Canvas/ObjectPanel/AddDroneBtn", "click Canvas/ObjectPanel/AddDroneBtn", "click " + Groups + "/AddGroupBtn", "click " + Groups + "/AddGroupBtn");
         Do("pick " + Groups + "/0/Panel/Dropdown D1", "pick " + Groups + "/0/Panel/Dropdown D2", "pick " + Groups + "/0/Panel/Dropdown D3");
         Do("pick " + Groups + "/1/Panel/Dropdown D1", "pick " + Groups + "/1/Panel/Dropdown D3");
         Do("drag " + Palette + "/MultiCmdUI 1350 900", "drag " + Palette + "/ForwardMoveCmdUI 1350 960", "drag " + Palette + "/UpMoveCmdUI 1350 960");
         Do("pick " + Editor + "/0/Contents/1/OBJInput G2", "drag " + Palette + "/DownMoveCmdUI 1350 200", "pick " + Editor + "/1/OBJInput G1");
+        Do("pick " + Groups + "/2/Panel/Dropdown D3", "drag " + Palette + "/WaitCmdUI 1350 200", "pick " + Editor + "/2/OBJInput G2", "slide " + Editor + "/2/VALInput 2");
+        Do("drag " + Palette + "/BackwardMoveCmdUI 1350 200", "pick " + Editor + "/3/OBJInput G3");
         Save();
         Assert.Equal("scan 3\nbattery_check 20\ncorrect_ip\n1=DRONE 1\n2=DRONE 2\n3=DRONE 3\n*>takeoff\nsync 3\n" +
-            "1>forward 10\n1>up 5\n3>up 5\nsync 3\n*>down 5\nsync 3\n*>land", File.ReadAllText(Path.Combine(folder, "droneCoding.txt")));
+            "1>forward 10\n1>up 5\n3>up 5\nsync 3\n*>down 5\nsync 3\nsync 2\n3>back 10\nsync 3\n*>land", File.ReadAllText(Path.Combine(folder, "droneCoding.txt")));
     }
 
     [Fact]
@@ -142,7 +144,7 @@ public class SaveLoadTests : SceneTest
     public void ResetLeavesOneDroneOneEmptyGroupNoBlocksAndTheDefaults()
     {
         Program();
-        Do("slide " + Palette + "/UpMoveCmdUI/VALInput 9", "click Canvas/ResetBtn");
+        Do("slide " + Palette + "/UpMoveCmdUI/VALInput 9", "pick " + Palette + "/ForwardMoveCmdUI/OBJInput D2", "click Canvas/ResetBtn");
         Assert.Single(Dm.droneList);
         Assert.Equal(Vector3.zero, Dm.droneList[0].transform.position);
         Assert.Equal(("DRONE 1", 10f), (Dm.droneList[0].GetComponent<DroneInfo>().name, Dm.droneList[0].GetComponent<DroneInfo>().mass));
@@ -153,6 +155,7 @@ public class SaveLoadTests : SceneTest
         Assert.Empty(Names(Editor));
         Assert.Equal(5, Get<Slider>(Palette + "/UpMoveCmdUI/VALInput").value);
         Assert.Equal(new[] { "D1" }, Choices(Palette + "/UpMoveCmdUI/OBJInput"));
+        Assert.Equal(("D1", 10f), Block(Palette + "/ForwardMoveCmdUI"));
     }
 
     [Fact]
