@@ -2048,8 +2048,7 @@ public class DroneManager : MonoBehaviour
 
                     // foorTmp is the number of drones this inner block drives: 1 for a drone
                     // target, or the member count for a group. For a group the first member is
-                    // read before the loop and the rest inside it, so an empty group makes
-                    // dList[0] throw.
+                    // read before the loop and the rest inside it; an empty group drives none.
                     int foorTmp = 1;
                     GroupUI dList = null;
 
@@ -2061,7 +2060,7 @@ public class DroneManager : MonoBehaviour
                     {
                         int gtmp2 = Int32.Parse(cUI2.GetTargetObj().Substring(1)) - 1; //gtmp: 그룹 번호
                         dList = cmdAndGroupPanels[1].GetComponentsInChildren<GroupUI>()[gtmp2];
-                        droneNum = Int32.Parse(dList.dList[0].Substring(1)) - 1;
+                        if (dList.dList.Count > 0) droneNum = Int32.Parse(dList.dList[0].Substring(1)) - 1;
                         foorTmp = dList.dList.Count;
                     }
 

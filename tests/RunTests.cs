@@ -90,6 +90,17 @@ public class RunTests : SceneTest
     }
 
     [Fact]
+    public void AMultiBlocksInnerBlockOnAGroupEmptiedByADroneDeleteRunsNothingAndUnlocks()
+    {
+        Do("click Canvas/ObjectPanel/AddDroneBtn", "pick " + Groups + "/0/Panel/Dropdown D2");
+        Place("Multi", "D1", 0);
+        Place("ForwardMove", "G1", 10, 0);
+        Do("click " + Panels + "/1/InfoPanel/DelBtn", "click Canvas/StartBtn", "wait 4");
+        Assert.Equal(Vector3.zero, Drone(0));
+        Assert.All(Locked, b => Assert.True(Get<Button>(b).interactable));
+    }
+
+    [Fact]
     public void AHeavierDroneGoesAnotherDistanceOnTheSameBlock()
     {
         Do("type " + Panels + "/0/InfoPanel/MassField 20");
