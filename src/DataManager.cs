@@ -133,13 +133,18 @@ public static class DataManager
             string filepath = Application.persistentDataPath + "/fg01_data.json";
             try
             {   // 외부 데이터 받아오기
-                // Any failure here, including a missing or unreadable file, falls through to the
-                // bundled default.
-                AD = JsonUtility.FromJson<AllData>(File.ReadAllText(filepath));
+                // Any failure here, an empty file included, falls through to the catch: a missing
+                // file to the bundled default, a damaged one to a failed load that keeps the file.
+                AD = JsonUtility.FromJson<AllData>(File.ReadAllText(filepath)) ?? throw new InvalidDataException(filepath);
 
             }
             catch
             {   // 외부 데이터가 없으면 기본 데이터 호출
+                if (File.Exists(filepath))
+                {
+                    Debug.LogError("Data Import Fail");
+                    return false;
+                }
                 try
                 {
                     // The default loads from Resources and is written to disk right away, so later

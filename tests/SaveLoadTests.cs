@@ -171,5 +171,12 @@ public class SaveLoadTests : SceneTest
         DataManager.AD = null;
         Assert.True(DataManager.DataLoad());
         Assert.Equal(3, DataManager.AD.gameData.clearStage);
+        foreach (string damaged in new[] { "{\"stage\":[],\"gameData\":{\"clearSt", "" })
+        {
+            File.WriteAllText(file, damaged);
+            DataManager.AD = null;
+            Assert.False(DataManager.DataLoad());
+            Assert.Equal(damaged, File.ReadAllText(file));
+        }
     }
 }
