@@ -328,6 +328,19 @@ public class CommandUI : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
 
     }
 
+    /// <summary>
+    /// Renames a choice, and the target when it is that choice.
+    /// </summary>
+    public void RenameOption(string from, string to)
+    {
+        int idx = obj.options.FindIndex(option => option.text.Equals(from));
+        if (idx != -1)
+        {
+            obj.options[idx] = new Dropdown.OptionData { text = to };
+        }
+        if (TargetObj == from) TargetObj = to;
+    }
+
     public void DeleteLastOptionList()
     {
         if(obj.value == obj.options.Count - 1) {

@@ -1830,9 +1830,23 @@ public class DroneManager : MonoBehaviour
 
     public void DeleteGroup(GameObject o)
     {
+        int idx = o.transform.GetSiblingIndex();
         DeleteGroupToCmd(o.transform.GetSiblingIndex());
         DestroyImmediate(o);
         GroupNameRenow();
+
+        // The later groups move up one, and so do their choices and targets in the blocks.
+        CommandUI[] cUIS = cmdAndGroupPanels[0].transform.parent.parent.GetComponentsInChildren<CommandUI>();
+        for (int i = 0; i < cUIS.Length; i++)
+        {
+            if (cUIS[i].cT != CmdType.Multi)
+            {
+                for (int k = idx + 2; k <= cmdAndGroupPanels[1].transform.childCount; k++)
+                {
+                    cUIS[i].RenameOption("G" + k, "G" + (k - 1));
+                }
+            }
+        }
         Canvas.ForceUpdateCanvases();
     }
 

@@ -93,9 +93,11 @@ public class DroneAndGroupTests : SceneTest
         Assert.Equal(new[] { "Add drone", "D1", "D2" }, Choices(Groups + "/0/Panel/Dropdown"));
         Assert.Equal(new[] { "D1", "D2" }, Choices(Palette + "/0/OBJInput"));
 
-        Do("click " + Groups + "/1/Panel/Button");
+        Do("pick " + Groups + "/2/Panel/Dropdown D1", "pick " + Palette + "/0/OBJInput G3", "click " + Groups + "/1/Panel/Button");
         Assert.Equal(3, Find(Groups).transform.childCount);
         Assert.Equal("G2", Get<Text>(Groups + "/1/Panel/Text").text);
+        Assert.Equal("G2", Get<CommandUI>(Palette + "/0").GetTargetObj());
+        Assert.Equal(new[] { "D1", "D2", "G2" }, Choices(Palette + "/0/OBJInput"));
     }
 
     [Fact]
