@@ -813,6 +813,8 @@ public class DroneManager : MonoBehaviour
                 objectPanelUI.transform.GetChild(i).Find("InfoPanel/MassField").GetComponent<InputField>().text = d.DroneData[i].DroneWeight.ToString();
                 objectPanelUI.transform.GetChild(i).Find("InfoPanel/Name").GetComponent<InputField>().text = d.DroneData[i].DroneName;
                 droneList[i].GetComponent<DroneInfo>().mass = d.DroneData[i].DroneWeight;
+                // The mass field's edit listener sets the speeds that the mass gives, as a typed mass does.
+                objectPanelUI.transform.GetChild(i).Find("InfoPanel/MassField").GetComponent<InputField>().onEndEdit.Invoke(d.DroneData[i].DroneWeight.ToString());
                 droneList[i].GetComponent<DroneInfo>().name = d.DroneData[i].DroneName;
 
                 continue;
@@ -826,6 +828,7 @@ public class DroneManager : MonoBehaviour
             objectPanelUI.transform.GetChild(i).Find("InfoPanel/MassField").GetComponent<InputField>().text = d.DroneData[i].DroneWeight.ToString();
             objectPanelUI.transform.GetChild(i).Find("InfoPanel/Name").GetComponent<InputField>().text = d.DroneData[i].DroneName;
             droneList[i].GetComponent<DroneInfo>().mass = d.DroneData[i].DroneWeight;
+            objectPanelUI.transform.GetChild(i).Find("InfoPanel/MassField").GetComponent<InputField>().onEndEdit.Invoke(d.DroneData[i].DroneWeight.ToString());
             droneList[i].GetComponent<DroneInfo>().name = d.DroneData[i].DroneName;
         }
 
@@ -1017,6 +1020,8 @@ public class DroneManager : MonoBehaviour
                 objectPanelUI.transform.GetChild(i).Find("InfoPanel/MassField").GetComponent<InputField>().text = d.DroneData[i].DroneWeight.ToString();
                 objectPanelUI.transform.GetChild(i).Find("InfoPanel/Name").GetComponent<InputField>().text = d.DroneData[i].DroneName;
                 droneList[i].GetComponent<DroneInfo>().mass = d.DroneData[i].DroneWeight;
+                // The mass field's edit listener sets the speeds that the mass gives, as a typed mass does.
+                objectPanelUI.transform.GetChild(i).Find("InfoPanel/MassField").GetComponent<InputField>().onEndEdit.Invoke(d.DroneData[i].DroneWeight.ToString());
                 droneList[i].GetComponent<DroneInfo>().name = d.DroneData[i].DroneName;
 
                 continue;
@@ -1030,6 +1035,7 @@ public class DroneManager : MonoBehaviour
             objectPanelUI.transform.GetChild(i).Find("InfoPanel/MassField").GetComponent<InputField>().text = d.DroneData[i].DroneWeight.ToString();
             objectPanelUI.transform.GetChild(i).Find("InfoPanel/Name").GetComponent<InputField>().text = d.DroneData[i].DroneName;
             droneList[i].GetComponent<DroneInfo>().mass = d.DroneData[i].DroneWeight;
+            objectPanelUI.transform.GetChild(i).Find("InfoPanel/MassField").GetComponent<InputField>().onEndEdit.Invoke(d.DroneData[i].DroneWeight.ToString());
             droneList[i].GetComponent<DroneInfo>().name = d.DroneData[i].DroneName;
         }
 
@@ -1228,6 +1234,8 @@ public class DroneManager : MonoBehaviour
                 objectPanelUI.transform.GetChild(i).Find("InfoPanel/MassField").GetComponent<InputField>().text = d.DroneData[i].DroneWeight.ToString();
                 objectPanelUI.transform.GetChild(i).Find("InfoPanel/Name").GetComponent<InputField>().text = d.DroneData[i].DroneName;
                 droneList[i].GetComponent<DroneInfo>().mass = d.DroneData[i].DroneWeight;
+                // The mass field's edit listener sets the speeds that the mass gives, as a typed mass does.
+                objectPanelUI.transform.GetChild(i).Find("InfoPanel/MassField").GetComponent<InputField>().onEndEdit.Invoke(d.DroneData[i].DroneWeight.ToString());
                 droneList[i].GetComponent<DroneInfo>().name = d.DroneData[i].DroneName;
 
                 continue;
@@ -1241,6 +1249,7 @@ public class DroneManager : MonoBehaviour
             objectPanelUI.transform.GetChild(i).Find("InfoPanel/MassField").GetComponent<InputField>().text = d.DroneData[i].DroneWeight.ToString();
             objectPanelUI.transform.GetChild(i).Find("InfoPanel/Name").GetComponent<InputField>().text = d.DroneData[i].DroneName;
             droneList[i].GetComponent<DroneInfo>().mass = d.DroneData[i].DroneWeight;
+            objectPanelUI.transform.GetChild(i).Find("InfoPanel/MassField").GetComponent<InputField>().onEndEdit.Invoke(d.DroneData[i].DroneWeight.ToString());
             droneList[i].GetComponent<DroneInfo>().name = d.DroneData[i].DroneName;
         }
 
@@ -1441,6 +1450,8 @@ public class DroneManager : MonoBehaviour
                 objectPanelUI.transform.GetChild(i).Find("InfoPanel/MassField").GetComponent<InputField>().text = d.DroneData[i].DroneWeight.ToString();
                 objectPanelUI.transform.GetChild(i).Find("InfoPanel/Name").GetComponent<InputField>().text = d.DroneData[i].DroneName;
                 droneList[i].GetComponent<DroneInfo>().mass = d.DroneData[i].DroneWeight;
+                // The mass field's edit listener sets the speeds that the mass gives, as a typed mass does.
+                objectPanelUI.transform.GetChild(i).Find("InfoPanel/MassField").GetComponent<InputField>().onEndEdit.Invoke(d.DroneData[i].DroneWeight.ToString());
                 droneList[i].GetComponent<DroneInfo>().name = d.DroneData[i].DroneName;
 
                 continue;
@@ -1454,6 +1465,7 @@ public class DroneManager : MonoBehaviour
             objectPanelUI.transform.GetChild(i).Find("InfoPanel/MassField").GetComponent<InputField>().text = d.DroneData[i].DroneWeight.ToString();
             objectPanelUI.transform.GetChild(i).Find("InfoPanel/Name").GetComponent<InputField>().text = d.DroneData[i].DroneName;
             droneList[i].GetComponent<DroneInfo>().mass = d.DroneData[i].DroneWeight;
+            objectPanelUI.transform.GetChild(i).Find("InfoPanel/MassField").GetComponent<InputField>().onEndEdit.Invoke(d.DroneData[i].DroneWeight.ToString());
             droneList[i].GetComponent<DroneInfo>().name = d.DroneData[i].DroneName;
         }
 
@@ -1712,6 +1724,8 @@ public class DroneManager : MonoBehaviour
                 objectPanelUI.transform.GetChild(i).Find("InfoPanel/MassField").GetComponent<InputField>().text = "10";
                 droneList[i].GetComponent<DroneInfo>().name = "DRONE 1";
                 droneList[i].GetComponent<DroneInfo>().mass = 10.0f;
+                // The mass field's edit listener sets the speeds back to those of mass 10.
+                objectPanelUI.transform.GetChild(i).Find("InfoPanel/MassField").GetComponent<InputField>().onEndEdit.Invoke("10");
                 continue;
             }
             DestroyImmediate(objectPanelUI.transform.GetChild(i).gameObject);

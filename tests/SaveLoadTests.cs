@@ -26,6 +26,7 @@ public class SaveLoadTests : SceneTest
     {
         Assert.Equal(new[] { "DRONE 1", "Scout" }, Dm.droneList.Select(d => d.GetComponent<DroneInfo>().name));
         Assert.Equal(20, Dm.droneList[1].GetComponent<DroneInfo>().mass);
+        Assert.Equal(375, Dm.droneList[1].GetComponent<DroneMovement>().profiles[0].movementForwardSpeed);
         Assert.Equal("20", Get<InputField>(Panels + "/1/InfoPanel/MassField").text);
         Assert.Equal(new Vector3(5, 2, 1), Dm.droneList[1].transform.position);
         Assert.Equal(new[] { "D1", "D2" }, Get<GroupUI>(Groups + "/0/Panel/Dropdown").dList);
@@ -144,10 +145,11 @@ public class SaveLoadTests : SceneTest
     public void ResetLeavesOneDroneOneEmptyGroupNoBlocksAndTheDefaults()
     {
         Program();
-        Do("slide " + Palette + "/UpMoveCmdUI/VALInput 9", "pick " + Palette + "/ForwardMoveCmdUI/OBJInput D2", "click Canvas/ResetBtn");
+        Do("type " + Panels + "/0/InfoPanel/MassField 20", "slide " + Palette + "/UpMoveCmdUI/VALInput 9", "pick " + Palette + "/ForwardMoveCmdUI/OBJInput D2", "click Canvas/ResetBtn");
         Assert.Single(Dm.droneList);
         Assert.Equal(Vector3.zero, Dm.droneList[0].transform.position);
         Assert.Equal(("DRONE 1", 10f), (Dm.droneList[0].GetComponent<DroneInfo>().name, Dm.droneList[0].GetComponent<DroneInfo>().mass));
+        Assert.Equal(750, Dm.droneList[0].GetComponent<DroneMovement>().profiles[0].movementForwardSpeed);
         Assert.Equal(new[] { "DroneUI" }, Names(Panels));
         Assert.Equal(new[] { "GroupSet", "AddGroupBtn" }, Names(Groups));
         Assert.Empty(Get<GroupUI>(Groups + "/0/Panel/Dropdown").dList);
