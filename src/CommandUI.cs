@@ -303,14 +303,16 @@ public class CommandUI : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
         {
             return option.text.Equals("D" + (v + 1));
         });
-        // The selection is reset before removal so the dropdown does not point at a shifted or
-        // missing entry. When idx is -1 this check never matches, since value is never negative.
+        // The selection is reset before removal so the dropdown does not point at a missing
+        // entry, and a later selection moves up with its entry. When idx is -1 this check never
+        // matches, since value is never negative.
         if(obj.value == idx) {
             obj.value = 0;
         }
         if (idx != -1)
         {
             obj.options.RemoveAt(idx);
+            if (obj.value > idx) obj.value--;
         }
 
     }
@@ -327,6 +329,7 @@ public class CommandUI : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
         if (idx != -1)
         {
             obj.options.RemoveAt(idx);
+            if (obj.value > idx) obj.value--;
         }
 
     }
