@@ -61,8 +61,7 @@ public class CommandUI : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
             // Instantiate appends "(Clone)"; the name is copied back because later code matches
             // blocks by exact name.
             temp.name = name;
-            // The copy's Awake ran under the "(Clone)" name, which misses the Up, Down and Wait
-            // defaults, so the copy takes this block's value, the one its copied slider shows.
+            // The copy keeps this block's value, the one its copied slider shows.
             temp.GetComponent<CommandUI>().SetTargetVal(TargetVal);
             temp.transform.SetSiblingIndex(idx);
             // Depends on the palette sitting three levels below the parent that holds
