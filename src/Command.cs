@@ -33,7 +33,7 @@ public class ForwardMoveCommand : Commands
         // The duration comes from distance via CalcDistForPressedTime. Modes are 1 for forward and
         // back, 2 for sideways, 3 up, 4 down, and 5 rotate. The list is sorted after each add so
         // it stays in ascending order.
-        D.waitTime.Add((DroneManager.CreateDM.CalcDistForPressedTime(D, 1, value), cN)); D.waitTime.Sort();
+        D.waitTime.Add((DroneManager.Instance.CalcDistForPressedTime(D, 1, value), cN)); D.waitTime.Sort();
         D.isCommandDoing = true;
     }
 }
@@ -53,7 +53,7 @@ public class BackwardMoveCommand : Commands
     public override void Execute()
     {
         D.customFeed_backward = 1;
-        D.waitTime.Add((DroneManager.CreateDM.CalcDistForPressedTime(D, 1, value), cN)); D.waitTime.Sort();
+        D.waitTime.Add((DroneManager.Instance.CalcDistForPressedTime(D, 1, value), cN)); D.waitTime.Sort();
         D.isCommandDoing = true;
     }
 }
@@ -72,7 +72,7 @@ public class LeftMoveCommand : Commands
     public override void Execute()
     {
         D.customFeed_leftward = 1;
-        D.waitTime.Add((DroneManager.CreateDM.CalcDistForPressedTime(D, 2, value), cN)); D.waitTime.Sort();
+        D.waitTime.Add((DroneManager.Instance.CalcDistForPressedTime(D, 2, value), cN)); D.waitTime.Sort();
         D.isCommandDoing = true;
     }
 }
@@ -91,7 +91,7 @@ public class RightMoveCommand : Commands
     public override void Execute()
     {
         D.customFeed_rightward = 1;
-        D.waitTime.Add((DroneManager.CreateDM.CalcDistForPressedTime(D, 2, value), cN)); D.waitTime.Sort();
+        D.waitTime.Add((DroneManager.Instance.CalcDistForPressedTime(D, 2, value), cN)); D.waitTime.Sort();
         D.isCommandDoing = true;
     }
 }
@@ -110,7 +110,7 @@ public class UpMoveCommand : Commands
     public override void Execute()
     {
         D.customFeed_upward = 1;
-        D.waitTime.Add((DroneManager.CreateDM.CalcDistForPressedTime(D, 3, value), cN)); D.waitTime.Sort();
+        D.waitTime.Add((DroneManager.Instance.CalcDistForPressedTime(D, 3, value), cN)); D.waitTime.Sort();
         D.isCommandDoing = true;
     }
 }
@@ -129,7 +129,7 @@ public class DownMoveCommand : Commands
     public override void Execute()
     {
         D.customFeed_downward = 1;
-        D.waitTime.Add((DroneManager.CreateDM.CalcDistForPressedTime(D, 4, value), cN)); D.waitTime.Sort();
+        D.waitTime.Add((DroneManager.Instance.CalcDistForPressedTime(D, 4, value), cN)); D.waitTime.Sort();
         D.isCommandDoing = true;
     }
 }
@@ -148,7 +148,7 @@ public class LeftRotateCommand : Commands
     public override void Execute()
     {
         D.customFeed_rotateLeft = 1;
-        D.waitTime.Add((DroneManager.CreateDM.CalcDistForPressedTime(D, 5, value), cN)); D.waitTime.Sort();
+        D.waitTime.Add((DroneManager.Instance.CalcDistForPressedTime(D, 5, value), cN)); D.waitTime.Sort();
         D.isCommandDoing = true;
     }
 }
@@ -167,7 +167,7 @@ public class RightRotateCommand : Commands
     public override void Execute()
     {
         D.customFeed_rotateRight = 1;
-        D.waitTime.Add((DroneManager.CreateDM.CalcDistForPressedTime(D, 5, value), cN)); D.waitTime.Sort();
+        D.waitTime.Add((DroneManager.Instance.CalcDistForPressedTime(D, 5, value), cN)); D.waitTime.Sort();
         D.isCommandDoing = true;
     }
 }

@@ -47,7 +47,7 @@ public class CommandUI : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
     }
     void Start()
     {
-        dm = DroneManager.CreateDM;
+        dm = DroneManager.Instance;
     }
     public void OnBeginDrag(PointerEventData eventData)
     {
@@ -73,7 +73,7 @@ public class CommandUI : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
             transform.SetAsLastSibling();
             // Shows the delete panel while a placed block is dragged, since dropping it left of x
             // = 850 deletes it.
-            DroneManager.CreateDM.deletePanel.SetBool("isOn", true);
+            DroneManager.Instance.deletePanel.SetBool("isOn", true);
         }
     }
     public void OnDrag(PointerEventData eventData)
@@ -89,7 +89,7 @@ public class CommandUI : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
         {
             bool flag = false;
             isCreated = true;
-            GraphicRaycaster gr = DroneManager.CreateDM.cmdEditor.transform.GetComponent<GraphicRaycaster>();
+            GraphicRaycaster gr = DroneManager.Instance.cmdEditor.transform.GetComponent<GraphicRaycaster>();
             List<RaycastResult> results = new List<RaycastResult>();
             gr.Raycast(eventData, results);
             // The first hit named "...UI" is taken to be this block itself. Only a later
@@ -135,7 +135,7 @@ public class CommandUI : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
                 // Taking a block out of a group shrinks the group by the 60 it added on entry.
                 transform.parent.parent.GetComponent<RectTransform>().sizeDelta -= new Vector2(0f, 60f);
             }
-            DroneManager.CreateDM.deletePanel.SetBool("isOn", false);
+            DroneManager.Instance.deletePanel.SetBool("isOn", false);
             Destroy(gameObject);
         }
         else if (isCreated && transform.position.x >= 850)
@@ -169,7 +169,7 @@ public class CommandUI : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
             {
                 bool flag = false;
                 bool MultiInMulti = false;
-                GraphicRaycaster gr = DroneManager.CreateDM.cmdEditor.transform.GetComponent<GraphicRaycaster>();
+                GraphicRaycaster gr = DroneManager.Instance.cmdEditor.transform.GetComponent<GraphicRaycaster>();
                 List<RaycastResult> results = new List<RaycastResult>();
                 gr.Raycast(eventData, results);
                 for (int i = 0; i < results.Count; i++)
@@ -246,7 +246,7 @@ public class CommandUI : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
                     }
                 }
             }
-            DroneManager.CreateDM.deletePanel.SetBool("isOn", false);
+            DroneManager.Instance.deletePanel.SetBool("isOn", false);
         }
     }
 

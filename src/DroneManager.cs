@@ -40,7 +40,7 @@ public class DroneManager : MonoBehaviour
     /// Finds the scene's DroneManager on first use and caches it. If none is active it logs an
     /// error and returns null.
     /// </summary>
-    public static DroneManager CreateDM
+    public static DroneManager Instance
     {
         get
         {
@@ -102,7 +102,7 @@ public class DroneManager : MonoBehaviour
     {
         if (!dm)
         {
-            dm = DroneManager.CreateDM;
+            dm = DroneManager.Instance;
         }
         Application.targetFrameRate = 80;
     }

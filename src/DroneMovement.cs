@@ -58,7 +58,7 @@ public class DroneMovement : DroneMovementScript
     public override void Awake()
     {
         base.Awake();
-        dm = DroneManager.CreateDM;
+        dm = DroneManager.Instance;
     }
 
     private void FixedUpdate()

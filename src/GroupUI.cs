@@ -30,7 +30,7 @@ public class GroupUI : MonoBehaviour
         transform.parent.Find("Button").GetComponent<Button>().onClick.AddListener(
             () =>
             {
-                DroneManager.CreateDM.DeleteGroup(transform.parent.parent.gameObject);
+                DroneManager.Instance.DeleteGroup(transform.parent.parent.gameObject);
             });
 
         CreateOptions();
@@ -39,7 +39,7 @@ public class GroupUI : MonoBehaviour
     private void CreateOptions()
     {
         // Appends D1..Dn after whatever option the prefab already holds at index 0.
-        for (int i = 0; i < DroneManager.CreateDM.droneList.Count; i++)
+        for (int i = 0; i < DroneManager.Instance.droneList.Count; i++)
         {
                 Dropdown.OptionData tmp_data = new Dropdown.OptionData();
                 tmp_data.text = "D"+(i + 1);
@@ -67,7 +67,7 @@ public class GroupUI : MonoBehaviour
         if (d.value != 0)
         {
             dList.Add(d.options[d.value].text);
-            GameObject tmp_obj = Instantiate(DroneManager.CreateDM.groupDroneInfoForm, groupListUI.transform);
+            GameObject tmp_obj = Instantiate(DroneManager.Instance.groupDroneInfoForm, groupListUI.transform);
             tmp_obj.transform.Find("Button").GetComponent<Button>().onClick.AddListener(
                 () =>
                 {
@@ -79,7 +79,7 @@ public class GroupUI : MonoBehaviour
             d.value = 0;
             // The first drone added registers the group, passing its 1-based position.
             if (dList.Count == 1)
-                DroneManager.CreateDM.AddGroupToCmd(transform.parent.parent.GetSiblingIndex() + 1);
+                DroneManager.Instance.AddGroupToCmd(transform.parent.parent.GetSiblingIndex() + 1);
 
             GroupListRenew();
             Canvas.ForceUpdateCanvases();
@@ -96,7 +96,7 @@ public class GroupUI : MonoBehaviour
         int cnt = d.options.FindIndex(
               (Dropdown.OptionData option) => option.text.Equals("D"+idx));
         dList.Add(d.options[cnt].text);
-        GameObject tmp_obj = Instantiate(DroneManager.CreateDM.groupDroneInfoForm, groupListUI.transform);
+        GameObject tmp_obj = Instantiate(DroneManager.Instance.groupDroneInfoForm, groupListUI.transform);
         tmp_obj.transform.Find("Button").GetComponent<Button>().onClick.AddListener(
             () =>
             {
@@ -105,7 +105,7 @@ public class GroupUI : MonoBehaviour
         d.options.RemoveAt(cnt);
         d.value = 0;
         if (dList.Count == 1)
-            DroneManager.CreateDM.AddGroupToCmd(transform.parent.parent.GetSiblingIndex() + 1);
+            DroneManager.Instance.AddGroupToCmd(transform.parent.parent.GetSiblingIndex() + 1);
 
         GroupListRenew();
         Canvas.ForceUpdateCanvases();
@@ -128,7 +128,7 @@ public class GroupUI : MonoBehaviour
 
         // When the group becomes empty it is unregistered, passing the 0-based index.
         if (dList.Count == 0)
-            DroneManager.CreateDM.DeleteGroupToCmd(transform.parent.parent.GetSiblingIndex());
+            DroneManager.Instance.DeleteGroupToCmd(transform.parent.parent.GetSiblingIndex());
 
         Canvas.ForceUpdateCanvases();
         transform.parent.parent.parent.GetComponent<VerticalLayoutGroup>().enabled = false;

@@ -40,7 +40,7 @@ public abstract class SceneTest : IDisposable
 
     protected static GameObject Find(string path) => Player.Find(path);
     protected static T Get<T>(string path) => Find(path).GetComponent<T>();
-    protected static DroneManager Dm => DroneManager.CreateDM;
+    protected static DroneManager Dm => DroneManager.Instance;
 
     public void Dispose()
     {
