@@ -2074,11 +2074,11 @@ public class DroneManager : MonoBehaviour
                     string blockCmd2 = cUI2.name;
                     blockCmd2 = blockCmd2.Substring(0, blockCmd2.Length - 5);
 
-                    // foorTmp is the number of drones this inner block drives: 1 for a drone
+                    // targetCnt is the number of drones this inner block drives: 1 for a drone
                     // target, or the member count for a group. For a group the first member is
                     // read before the loop and the rest inside it; an empty group drives none.
-                    int foorTmp = 1;
-                    GroupUI dList = null;
+                    int targetCnt = 1;
+                    GroupUI gUI2 = null;
 
                     if (cUI2.GetTargetObj().StartsWith("D"))
                     {
@@ -2087,16 +2087,16 @@ public class DroneManager : MonoBehaviour
                     else if (cUI2.GetTargetObj().StartsWith("G"))
                     {
                         int gtmp2 = Int32.Parse(cUI2.GetTargetObj().Substring(1)) - 1; //gtmp: 그룹 번호
-                        dList = cmdAndGroupPanels[1].GetComponentsInChildren<GroupUI>()[gtmp2];
-                        if (dList.dList.Count > 0) droneNum = Int32.Parse(dList.dList[0].Substring(1)) - 1;
-                        foorTmp = dList.dList.Count;
+                        gUI2 = cmdAndGroupPanels[1].GetComponentsInChildren<GroupUI>()[gtmp2];
+                        if (gUI2.dList.Count > 0) droneNum = Int32.Parse(gUI2.dList[0].Substring(1)) - 1;
+                        targetCnt = gUI2.dList.Count;
                     }
 
-                    for (int foorC = 0; foorC < foorTmp; foorC++)
+                    for (int targetIdx = 0; targetIdx < targetCnt; targetIdx++)
                     {
-                        if (foorC != 0)
+                        if (targetIdx != 0)
                         {
-                            droneNum = Int32.Parse(dList.dList[foorC].Substring(1)) - 1;
+                            droneNum = Int32.Parse(gUI2.dList[targetIdx].Substring(1)) - 1;
                         }
 
                         if (blockCmd2 == CmdName.ForwardMove.ToString())
