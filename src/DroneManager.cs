@@ -360,9 +360,9 @@ public class DroneManager : MonoBehaviour
     /// Drops the leading letter of a tag, so "D3" gives 3. Text after it that is not a number makes
     /// Parse throw.
     /// </summary>
-    int DroneNum(string Number)
+    int DroneNum(string tag)
     {
-        return Int32.Parse(Number.Substring(1));
+        return Int32.Parse(tag.Substring(1));
     }
 
     /// <summary>
@@ -371,13 +371,13 @@ public class DroneManager : MonoBehaviour
     /// makeTelloCmdData reads that single element as "all drones". With no matching group the list
     /// is empty and nothing is emitted for it.
     /// </summary>
-    List<int> DroneGroupNum(DataForm d, int DroneNum)
+    List<int> DroneGroupNum(DataForm d, int groupNum)
     {
         List<int> droneGroupList = new List<int>();
 
         for (int i = 0; i < d.GroupData.Count; i++)
         {
-            if (DroneNum == d.GroupData[i].GroupNumber)
+            if (groupNum == d.GroupData[i].GroupNumber)
             {
                 if (droneList.Count == d.GroupData[i].DroneNumbersInGroup.Count)
                 {
@@ -1429,9 +1429,8 @@ public class DroneManager : MonoBehaviour
     /// <summary>
     /// Same rebuild as LoadText, but the argument is the JSON text itself, not a path or URL.
     /// </summary>
-    void LoadTextStandalond(string url)
+    void LoadTextStandalond(string savText)
     {
-        string savText = url;
         DataForm d = new DataForm();
         GameObject cmdB = null;
         int index = 0;
