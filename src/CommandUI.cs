@@ -97,7 +97,7 @@ public class CommandUI : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
             // stops the search.
             for (int i = 0; i < results.Count; i++)
             {
-                string temp = (results[i].gameObject).name;
+                string temp = results[i].gameObject.name;
                 // Substring throws on names shorter than two characters.
                 if (temp.Substring(temp.Length - 2) == "UI")
                 {
@@ -174,7 +174,7 @@ public class CommandUI : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDra
                 gr.Raycast(eventData, results);
                 for (int i = 0; i < results.Count; i++)
                 {
-                    string temp = (results[i].gameObject).name;
+                    string temp = results[i].gameObject.name;
                     if (temp.Substring(temp.Length - 2) == "UI")
                     {
                         if (flag == false)

@@ -163,12 +163,12 @@ public class DroneManager : MonoBehaviour
         // and not in AddNewDrone.
         objectPanelUI.transform.GetChild(0).Find("InfoPanel/Name").GetComponent<InputField>().onEndEdit.AddListener((string a) =>
         {
-            droneList[0].GetComponent<DroneInfo>().name = objectPanelUI.transform.GetChild(0).transform.Find("InfoPanel/Name").GetComponent<InputField>().text;
+            droneList[0].GetComponent<DroneInfo>().name = objectPanelUI.transform.GetChild(0).Find("InfoPanel/Name").GetComponent<InputField>().text;
         });
 
         objectPanelUI.transform.GetChild(0).Find("InfoPanel/MassField").GetComponent<InputField>().onEndEdit.AddListener((string a) =>
         {
-            droneList[0].GetComponent<DroneInfo>().mass = float.Parse(objectPanelUI.transform.GetChild(0).transform.Find("InfoPanel/MassField").GetComponent<InputField>().text);
+            droneList[0].GetComponent<DroneInfo>().mass = float.Parse(objectPanelUI.transform.GetChild(0).Find("InfoPanel/MassField").GetComponent<InputField>().text);
 
             // Speed scales inversely with mass. The default mass of 10 gives 750 forward and 450
             // sideways, the values at which the terms in CalcDistForPressedTime become zero. A
@@ -2261,11 +2261,11 @@ public class DroneManager : MonoBehaviour
         {
             case 1:
                 //거리(미터)를 프로파일값으로 계산
-                pressedTime = (dist + 4.42f + 10.0f * (2.0f - d.profiles[d.gameObject.GetComponent<DroneMovement>()._profileIndex].movementForwardSpeed / 375.0f)) / 29.0f;
+                pressedTime = (dist + 4.42f + 10.0f * (2.0f - d.profiles[d._profileIndex].movementForwardSpeed / 375.0f)) / 29.0f;
                 break;
             case 2:
                 //거리(미터)를 프로파일값으로 계산
-                pressedTime = (dist + 2.83f + 8.0f * (2.0f - d.profiles[d.gameObject.GetComponent<DroneMovement>()._profileIndex].sideMovementSpeed / 225.0f)) / 18.0f;
+                pressedTime = (dist + 2.83f + 8.0f * (2.0f - d.profiles[d._profileIndex].sideMovementSpeed / 225.0f)) / 18.0f;
                 break;
             case 3:
                 //거리(미터)를 프로파일값으로 계산

@@ -4,7 +4,7 @@ public class UIToggleBtnCtrl : MonoBehaviour
 {
     public void OnClick()
     {
-        Animator anim = gameObject.transform.parent.GetComponent<Animator>();
+        Animator anim = transform.parent.GetComponent<Animator>();
         // Checks layer 0 only. Any state other than PanelOn, including a transition, fires On.
         if (anim.GetCurrentAnimatorStateInfo(0).IsName("PanelOn"))
         {
